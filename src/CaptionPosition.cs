@@ -1,0 +1,6 @@
+public enum CaptionPosition
+{
+	Center,
+	CenterTop,
+	CenterBottom
+}

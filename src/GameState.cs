@@ -1,0 +1,9 @@
+public enum GameState
+{
+	Loading,
+	Action,
+	Menu,
+	Dialog,
+	Pause,
+	LevelEnd
+}
