@@ -12,7 +12,8 @@ namespace EVP
 		public float steerInput, throttleInput, brakeInput, handbrakeInput;
 		// Degrees a second at full steer, once the car rolls at 5 units a second.
 		public float turnRate = 60;
-		public float speed { get; private set; }
+		// The forward part of the Rigidbody's velocity, so a velocity set from outside counts.
+		public float speed => Vector3.Dot(rb.velocity, transform.forward);
 		public WheelData[] wheelData;
 		Rigidbody rb;
 
@@ -26,6 +27,7 @@ namespace EVP
 		{
 			float dt = Time.deltaTime;
 			float acceleration = maxDriveForce / rb.mass;
+			float speed = this.speed;
 			if (throttleInput != 0)
 				speed = Mathf.MoveTowards(speed, throttleInput > 0 ? maxSpeedForward : -maxSpeedForward, acceleration * Mathf.Abs(throttleInput) * dt);
 			// Brakes stop the car at twice the drive's rate; rolling loses 1 unit a second.
