@@ -59,7 +59,7 @@ public static class Scene
 			Star(new Vector3(0, 1, 20 * i));
 		Add<PoliceNPC>("Police").transform.position = new Vector3(0, 0, 200);
 
-		new GameObject("HUD").AddComponent<Animator>();
+		Add<HUD>("HUD").gameObject.AddComponent<Animator>();
 		CaptionManager captions = Add<CaptionManager>("CaptionManager");
 		captions.topText = Add<Text>("TopCaption", captions.transform);
 		captions.centerText = Add<Text>("CenterCaption", captions.transform);

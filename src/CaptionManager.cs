@@ -17,9 +17,13 @@ public class CaptionManager : MonoBehaviour
 	static float disappearTime = 0.0f;
 	static CaptionPosition captionPosition = CaptionPosition.CenterTop;
 
+	/// <summary>
+	/// Ends the caption's and the tip's times, so the next Update hides them.
+	/// </summary>
 	public static void HideCaptions()
 	{
-
+		disappearTime = 0.0f;
+		tipDisappearTime = 0.0f;
 	}
 
 	/// <summary>

@@ -193,6 +193,9 @@ public class Game : MonoBehaviour
 		
 		upgrades[3].purchased = StoreInventory.GetItemBalance ("unlock_car3") > 0;
 
+		if (StoreInventory.GetItemBalance ("unlockallsupercars") > 0)
+			upgrades[1].purchased = upgrades[2].purchased = upgrades[3].purchased = true;
+
 		// Owning any bought car removes ads and the fuel bar.
 		noAds = upgrades[1].purchased || upgrades[2].purchased || upgrades[3].purchased;
 
@@ -202,6 +205,7 @@ public class Game : MonoBehaviour
 			StoreInventory.TakeItem("unlock_car1", StoreInventory.GetItemBalance("unlock_car1"));
 			StoreInventory.TakeItem("unlock_car2", StoreInventory.GetItemBalance("unlock_car2"));
 			StoreInventory.TakeItem("unlock_car3", StoreInventory.GetItemBalance("unlock_car3"));
+			StoreInventory.TakeItem("unlockallsupercars", StoreInventory.GetItemBalance("unlockallsupercars"));
 			noAds = false;
 		}
 
@@ -224,6 +228,9 @@ public class Game : MonoBehaviour
 				break;
 			case "unlock_car3":
 				upgrades[3].purchased = true;
+				break;
+			case "unlockallsupercars":
+				upgrades[1].purchased = upgrades[2].purchased = upgrades[3].purchased = true;
 				break;
 		}
 		noAds = upgrades[1].purchased || upgrades[2].purchased || upgrades[3].purchased;

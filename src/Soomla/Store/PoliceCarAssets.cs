@@ -13,7 +13,7 @@ namespace Soomla.Store {
         /// </summary>
         public int GetVersion() {
             // Raise this number whenever the goods or categories below change.
-            return 3;
+            return 4;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Soomla.Store {
         /// </summary>
         public VirtualGood[] GetGoods() {
             // Every good must be listed here to be known to the store.
-            return new VirtualGood[] { unlock_car1, unlock_car2, unlock_car3 };
+            return new VirtualGood[] { unlock_car1, unlock_car2, unlock_car3, unlockallsupercars };
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Soomla.Store {
         /// <summary>
         /// These IDs must match the item IDs of the goods below.
         /// </summary>
-        public static VirtualCategory GENERAL_CATEGORY = new VirtualCategory("General", new List<string> {"unlock_car1", "unlock_car2", "unlock_car3"});
+        public static VirtualCategory GENERAL_CATEGORY = new VirtualCategory("General", new List<string> {"unlock_car1", "unlock_car2", "unlock_car3", "unlockallsupercars"});
 
         /// <summary>
         /// The item ID and the market product ID are the same string; the product ID must match the
@@ -72,5 +72,11 @@ namespace Soomla.Store {
             "Unlock the third car and remove ads.",
             "unlock_car3",
             new PurchaseWithMarket("unlock_car3", 0.99));
+
+        public static VirtualGood unlockallsupercars = new LifetimeVG(
+            "Unlock all supercars",
+            "Unlock all three cars and remove ads.",
+            "unlockallsupercars",
+            new PurchaseWithMarket("unlockallsupercars", 1.99));
     }
 }
