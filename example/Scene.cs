@@ -1,6 +1,8 @@
 // The engine's part: the game's one scene as the Unity scene holds it, every object with the real
 // scripts of src/ and the values its inspector sets. Art is a blank placeholder.
 using System;
+using System.Reflection;
+using System.Reflection.Emit;
 using EVP;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,8 +17,19 @@ public static class Scene
 	{
 		Engine.Reset();
 		PlayerPrefs.file = prefsFile;
+		// The scripts' statics start over as in a new process: zeroed, then their initializers run again.
 		foreach (Type type in typeof(Game).Assembly.GetTypes())
-			type.TypeInitializer?.Invoke(null, null);
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral && !field.IsInitOnly)
+					field.SetValue(null, null);
+			if (type.TypeInitializer == null)
+				continue;
+			DynamicMethod initializer = new DynamicMethod("Initialize", null, null, type.Module, true);
+			initializer.GetILGenerator().Emit(OpCodes.Call, type.TypeInitializer);
+			initializer.GetILGenerator().Emit(OpCodes.Ret);
+			initializer.Invoke(null, null);
+		}
 
 		GameObject gameObject = new GameObject("Game");
 		Game game = gameObject.AddComponent<Game>();
