@@ -335,7 +335,7 @@ public class GameTests
 		sound.SendMessage("Click");
 		music.gameObject.SendMessage("Click");
 		Run(0.1f);
-		Assert.Equal((0, 0), (PlayerPrefs.GetInt("EnableSound"), PlayerPrefs.GetInt("EnableMusic")));
+		Assert.Equal(("0", "0"), (PlayerPrefs.GetString("EnableSound"), PlayerPrefs.GetString("EnableMusic")));
 		Assert.Same(music.soundOff, music.GetComponent<Image>().sprite);
 		Assert.False(game.GetComponent<AudioSource>().enabled);
 		Assert.InRange(AudioListener.volume, 0.1f, 0.9f);
