@@ -24,9 +24,11 @@ public class GameTests
 		File.Delete(prefs);
 	}
 
-	void Launch(string prefsFile = null)
+	// The inspector sets the Game's fields before the first frame wakes the scene.
+	void Launch(string prefsFile = null, System.Action<Game> inspector = null)
 	{
 		game = Scene.Load(prefsFile);
+		inspector?.Invoke(game);
 		Run(1 / 30f);
 	}
 
@@ -233,9 +235,7 @@ public class GameTests
 		Launch();
 		Assert.True(game.upgrades[1].purchased && Game.noAds);
 		Assert.False(game.upgrades[2].purchased || game.fuelBar.transform.parent.gameObject.activeSelf);
-		game = Scene.Load();
-		game.turnOnDebugMode = true;
-		Run(0.1f);
+		Launch(null, g => g.turnOnDebugMode = true);
 		Assert.Equal(0, StoreInventory.GetItemBalance("unlock_car1"));
 	}
 
@@ -251,9 +251,7 @@ public class GameTests
 
 		Launch();
 		Assert.True(game.upgrades.Skip(1).All(u => u.purchased));
-		game = Scene.Load();
-		game.turnOnDebugMode = true;
-		Run(0.1f);
+		Launch(null, g => g.turnOnDebugMode = true);
 		Assert.Equal(0, StoreInventory.GetItemBalance("unlockallsupercars"));
 	}
 
@@ -424,8 +422,7 @@ public class GameTests
 		Run(3.1f);
 		Assert.Null(GameObject.Find("Tutorial(Clone)"));
 
-		game = Scene.Load();
-		game.isCommercial = true;
+		Launch(null, g => g.isCommercial = true);
 		Run(0.1f);
 		Assert.Null(GameObject.Find("CommercialObject"));
 	}
