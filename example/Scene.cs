@@ -26,8 +26,9 @@ public static class Scene
 			if (type.TypeInitializer == null)
 				continue;
 			DynamicMethod initializer = new DynamicMethod("Initialize", null, null, type.Module, true);
-			initializer.GetILGenerator().Emit(OpCodes.Call, type.TypeInitializer);
-			initializer.GetILGenerator().Emit(OpCodes.Ret);
+			ILGenerator il = initializer.GetILGenerator();
+			il.Emit(OpCodes.Call, type.TypeInitializer);
+			il.Emit(OpCodes.Ret);
 			initializer.Invoke(null, null);
 		}
 
