@@ -101,6 +101,15 @@ public class Game : MonoBehaviour
 		AdMobAndroidManager.interstitialPresentingScreenEvent+= interstitialPresentingScreenEvent;
 	}
 
+	// Unhooked on destroy, so a destroyed Game's handlers are neither called nor piled up.
+	void OnDestroy()
+	{
+		AdMobAndroidManager.interstitialDismissingScreenEvent-= onInterstitialClosed;
+		AdMobAndroidManager.interstitialPresentingScreenEvent-= interstitialPresentingScreenEvent;
+		StoreEvents.OnSoomlaStoreInitialized -= OnSoomlaStoreInitialized;
+		StoreEvents.OnItemPurchased -= OnItemPurchased;
+	}
+
 	void interstitialPresentingScreenEvent ()
 	{
 		audioSource.Stop();

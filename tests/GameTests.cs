@@ -387,6 +387,11 @@ public class GameTests
 		game.Refuel();
 		Assert.True(music.isPlaying && AdMobAndroid.isInterstitalReady());
 		Assert.Equal(2, AdMobAndroid.interstitialsShown);
+		music.Stop();
+		GameObject.Destroy(game.gameObject);
+		Run(0.1f);
+		AdMobAndroid.displayInterstital();
+		Assert.False(music.isPlaying);
 	}
 
 	[Fact]
