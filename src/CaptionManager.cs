@@ -41,7 +41,7 @@ public class CaptionManager : MonoBehaviour
 	public static void ShowText(string text, float time, Color color, CaptionPosition position)
 	{
 		captionText = text;
-		captionColor = Color.white;
+		captionColor = color;
 		disappearTime = Time.time + time;
 		captionPosition = position;
 	}
@@ -79,20 +79,24 @@ public class CaptionManager : MonoBehaviour
 		}
 		else
 		{
+			// Only the caption's own position shows, so a new caption replaces one shown elsewhere.
+			topText.enabled = captionPosition == CaptionPosition.CenterTop;
+			centerText.enabled = captionPosition == CaptionPosition.Center;
+			bottomText.enabled = captionPosition == CaptionPosition.CenterBottom;
 			switch (captionPosition)
 			{
 				case CaptionPosition.Center:
-				centerText.enabled = true;
+				centerText.color = captionColor;
 				centerText.text = captionText;
 				break;
 				
 				case CaptionPosition.CenterTop:
-				topText.enabled = true;
+				topText.color = captionColor;
 				topText.text = captionText;
 				break;
 
 				case CaptionPosition.CenterBottom:
-				bottomText.enabled = true;
+				bottomText.color = captionColor;
 				bottomText.text = captionText;
 				break;
 			}

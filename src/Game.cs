@@ -177,6 +177,7 @@ public class Game : MonoBehaviour
 		
 		// Online means LAN/Wi-Fi or carrier data.
 		connectivity = Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork;
+		lastConnectivity = connectivity;
 		
 		if (connectivity)
 		{

@@ -72,6 +72,7 @@ public class PlayerController : MonoBehaviour
             target.steerInput = 0;
             target.throttleInput = 0;
             target.brakeInput = 1;
+            nitroEffect.SetActive(false);
             return;
         }
 
