@@ -12,7 +12,7 @@ public class Collectable : MonoBehaviour {
 	Vector3 initialPos = Vector3.zero;
 	private int thisId;
 	private bool destroy;
-	private Quaternion markerRoation;
+	private Quaternion markerRotation;
 	private Vector3 markerScale;
 
 	static int id = 0;
@@ -83,7 +83,7 @@ public class Collectable : MonoBehaviour {
 			gameObject.SetActive(false);
 		}
 		id ++;
-		markerRoation = marker.rotation;
+		markerRotation = marker.rotation;
 		markerScale = marker.localScale;
 	}
 
@@ -149,7 +149,7 @@ public class Collectable : MonoBehaviour {
 		{
 			// Scale swings between 1x and 2x following Game.sinPercent.
 			marker.localScale = Vector3.Lerp(markerScale, markerScale * 2, Game.sinPercent);
-			marker.rotation = markerRoation;
+			marker.rotation = markerRotation;
 		}
 	}
 	

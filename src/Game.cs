@@ -98,19 +98,19 @@ public class Game : MonoBehaviour
 
 		// Music stops while an interstitial is shown and resumes when it closes.
 		AdMobAndroidManager.interstitialDismissingScreenEvent+= onInterstitialClosed;
-		AdMobAndroidManager.interstitialPresentingScreenEvent+= interstitialPresentingScreenEvent;
+		AdMobAndroidManager.interstitialPresentingScreenEvent+= onInterstitialOpened;
 	}
 
 	// Unhooked on destroy, so a destroyed Game's handlers are neither called nor piled up.
 	void OnDestroy()
 	{
 		AdMobAndroidManager.interstitialDismissingScreenEvent-= onInterstitialClosed;
-		AdMobAndroidManager.interstitialPresentingScreenEvent-= interstitialPresentingScreenEvent;
+		AdMobAndroidManager.interstitialPresentingScreenEvent-= onInterstitialOpened;
 		StoreEvents.OnSoomlaStoreInitialized -= OnSoomlaStoreInitialized;
 		StoreEvents.OnItemPurchased -= OnItemPurchased;
 	}
 
-	void interstitialPresentingScreenEvent ()
+	void onInterstitialOpened()
 	{
 		audioSource.Stop();
 	}

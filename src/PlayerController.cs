@@ -117,7 +117,7 @@ public class PlayerController : MonoBehaviour
             target.maxSpeedForward = regularSpeed;
         }
         float finalGasValue = 0;
-        float finalBreakValue = 0;
+        float finalBrakeValue = 0;
         float speedMagnitude = 0.1f;
         float inputMagnitude = 0.1f;
 
@@ -126,36 +126,36 @@ public class PlayerController : MonoBehaviour
         if (target.speed > speedMagnitude)
         {
             finalGasValue = forwardValue;
-            finalBreakValue = reverseValue;
+            finalBrakeValue = reverseValue;
         }
         else if (reverseValue > inputMagnitude)
         {
             finalGasValue = -reverseValue;
-            finalBreakValue = 0;
+            finalBrakeValue = 0;
         }
         else if (forwardValue > inputMagnitude)
         {
             if (target.speed < -speedMagnitude)
             {
                 finalGasValue = 0;
-                finalBreakValue = forwardValue;
+                finalBrakeValue = forwardValue;
             }
             else
             {
                 finalGasValue = forwardValue;
-                finalBreakValue = 0;
+                finalBrakeValue = 0;
             }
 
         }
         else
         {
             finalGasValue = 0;
-            finalBreakValue = 0;
+            finalBrakeValue = 0;
         }
 
         target.steerInput = horizontalAxis;
         target.throttleInput = finalGasValue;
-        target.brakeInput = finalBreakValue;
+        target.brakeInput = finalBrakeValue;
         target.handbrakeInput = Input.GetAxis("Jump");
         if (isInAir)
         {
@@ -172,21 +172,21 @@ public class PlayerController : MonoBehaviour
         lookPos.y = rearCam.position.y;
         rearCam.LookAt(lookPos);
         // Check if the vehicle is on the ground
-        bool rCar = false;
+        bool anyWheelInAir = false;
         int wheelsInAir = 0;
         foreach (WheelData wheel in target.wheelData)
         {
             if (!wheel.wheel.wheelCollider.isGrounded)
             {
-                rCar = true;
+                anyWheelInAir = true;
                 wheelsInAir++;
             }
         }
-        // rCar means any wheel is off the ground. Airborne means exactly four wheels are up.
+        // Airborne means exactly four wheels are up.
         isInAir = wheelsInAir == 4;
 
         //respawn
-        if (rb.velocity.magnitude <= 0.05f && rCar)
+        if (rb.velocity.magnitude <= 0.05f && anyWheelInAir)
         {
             if (Input.GetKeyDown(KeyCode.R))
             {
@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            if ((Vector3.Distance(lastCapturePos, transform.position) >= 5f) && !rCar)
+            if ((Vector3.Distance(lastCapturePos, transform.position) >= 5f) && !anyWheelInAir)
             {
                 // This returns from Update, so the NPC spawn tracking below is also skipped this
                 // frame.
@@ -225,7 +225,7 @@ public class PlayerController : MonoBehaviour
                     npcSpawnPos.RemoveAt(0);
                 }
             }
-            else if (getNewNPCPos && Vector3.Dot(Vector3.up, transform.up) >= 0.6f && !rCar)
+            else if (getNewNPCPos && Vector3.Dot(Vector3.up, transform.up) >= 0.6f && !anyWheelInAir)
             {
                 getNewNPCPos = false;
                 npcTempPos = transform.position;
