@@ -42,8 +42,7 @@ public class Collectable : MonoBehaviour {
 				for (int i = 0; i < split.Length; i++)
 				{
 					int b;
-					bool parsed = int.TryParse(split[i], out b);
-					if (parsed)
+					if (int.TryParse(split[i], out b))
 					{
 						collected[i] = b;
 					}
@@ -121,8 +120,7 @@ public class Collectable : MonoBehaviour {
 		{
 			sCollected[i] = collected[i] + "";
 		}
-		string collectedString = string.Join(",", sCollected);
-		PlayerPrefs.SetString("Collected", collectedString);
+		PlayerPrefs.SetString("Collected", string.Join(",", sCollected));
 	}
 
 	/// <summary>

@@ -22,11 +22,10 @@ public class ConnectionMGR
 		AndroidJavaObject connectivityManager = null;
 		try
 		{
-			AndroidJavaObject getConnectivityManager =
+			connectivityManager =
 				new AndroidJavaClass("com.unity3d.player.UnityPlayer")
 				.GetStatic<AndroidJavaObject>("currentActivity")
 				.Call<AndroidJavaObject>("getSystemService", "connectivity");
-			connectivityManager = getConnectivityManager;
 		}
 		catch
 		{

@@ -246,8 +246,7 @@ public class Game : MonoBehaviour
 		noAds = upgrades[1].purchased || upgrades[2].purchased || upgrades[3].purchased;
 		if (noAds)
 		{
-			GameObject hud = GameObject.Find("HUD");
-			hud.SendMessage("PlayReportedAnim");
+			GameObject.Find("HUD").SendMessage("PlayReportedAnim");
 			fuelBar.transform.parent.gameObject.SetActive(false);
 		}
 	}
@@ -464,13 +463,13 @@ public class Game : MonoBehaviour
 	{
 		// Missing keys keep the current defaults.
 		if (PlayerPrefs.HasKey("EnableSound"))
-			soundEnabled = (PlayerPrefs.GetInt ("EnableSound") == 1) ? true : false;
+			soundEnabled = PlayerPrefs.GetInt ("EnableSound") == 1;
 		
 		if (PlayerPrefs.HasKey("EnableMusic"))
-			musicEnabled = (PlayerPrefs.GetInt ("EnableMusic") == 1) ? true : false;
+			musicEnabled = PlayerPrefs.GetInt ("EnableMusic") == 1;
 		
 		if (PlayerPrefs.HasKey("UseTilt"))
-			useTilt = (PlayerPrefs.GetInt ("UseTilt") == 1) ? true : false;
+			useTilt = PlayerPrefs.GetInt ("UseTilt") == 1;
 		
 		if (PlayerPrefs.HasKey("TiltSensitivity"))
 			tiltSensitivity = PlayerPrefs.GetInt ("TiltSensitivity");
@@ -500,7 +499,7 @@ public class Game : MonoBehaviour
 			Vector3 pos = PlayerController.instance.transform.position;
 			Quaternion rot = Quaternion.LookRotation(PlayerController.instance.transform.forward, Vector3.up);
 			GameObject.Destroy(PlayerController.instance.gameObject);
-			GameObject carObj = (GameObject) Instantiate(carObjects[index], pos + Vector3.up, rot);
+			Instantiate(carObjects[index], pos + Vector3.up, rot);
 		}
 		else
 		{

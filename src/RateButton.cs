@@ -4,7 +4,6 @@ public class RateButton : MonoBehaviour {
 	
 	public void Click () {
         // On Android, the market scheme opens this game's page in the Google Play app.
-        string url = "market://details?id=com.EvleRel.policevssupercar2";
-        Application.OpenURL(url);
+        Application.OpenURL("market://details?id=" + Game.BUNDLE_ID);
 	}
 }
